@@ -77,6 +77,8 @@ namespace GameReplay
       InitializeComponent();
       this.intervalle.TextChanged += new TextChangedEventHandler(intervalle_TextChanged);
       this.Timer.Elapsed += new ElapsedEventHandler(Timer_Elapsed);
+      // One tick at a time: Timer_Elapsed starts the timer again once its move is sent.
+      this.Timer.AutoReset = false;
       this.Loaded += new RoutedEventHandler(MainWindow_Loaded);
     }
 
@@ -87,14 +89,14 @@ namespace GameReplay
       System.Configuration.Configuration rConfig = ConfigurationManager.OpenExeConfiguration(Path.Combine(Environment.CurrentDirectory, nomexe));
       var n = rConfig.AppSettings.Settings;
       this.ipep = new IPEndPoint(IPAddress.Parse(n["ip"].Value), int.Parse(n["port"].Value));
-      var s = n["players"].Value;
+      var s = n["players"]?.Value;
       if (s != null)
       {
         this.NB_PLAYERS = int.Parse(s);
         // Only 1 or 2 players are accepted; the player arrays below are sized from this value.
         if (this.NB_PLAYERS < 1 || this.NB_PLAYERS > 2) throw new Exception("Nombre de joueurs incorrect");
       }
-      s = n["maxcoups"].Value;
+      s = n["maxcoups"]?.Value;
       if (s != null)
       {
         this.MAX_COUPS = int.Parse(s);
@@ -104,6 +106,7 @@ namespace GameReplay
       this.players = new Socket[this.NB_PLAYERS];
     }
 
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
     private void Timer_Elapsed(object sender, ElapsedEventArgs e)
     {
       // An empty queue ends the replay: the timer is stopped and state 4 ignores any further
@@ -142,15 +145,16 @@ namespace GameReplay
           break;
       }
       this.Coup++;
+      if (this.etat == 2) this.Timer.Start();
     }
 
     private void intervalle_TextChanged(object sender, TextChangedEventArgs e)
     {
       int k;
-      if (int.TryParse(this.intervalle.Text, out k))
+      if (int.TryParse(this.intervalle.Text, out k) && k > 0)
       {
         // The box holds seconds; a change takes effect at the next tick, and a value of 0 or less
-        // makes Interval throw.
+        // is ignored, as Interval takes only positive values.
         this.Timer.Interval = k * 1000;
       }
     }
@@ -252,7 +256,8 @@ namespace GameReplay
 
     private void WaitForUPD(Socket socket)
     {
-      byte[] reponse = new byte[1024];
+      // Up to 255 cells of 5 bytes each.
+      byte[] reponse = new byte[255 * 5];
 
       // attendre UPD
       while (socket.Available < 4) System.Threading.Thread.Sleep(100);
