@@ -109,6 +109,9 @@ namespace GameReplay
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
     private void Timer_Elapsed(object sender, ElapsedEventArgs e)
     {
+      // Once a tick has fired (AutoReset is false), setting Interval raises Elapsed again even after
+      // Pause or the end; such a tick outside play does nothing.
+      if (this.etat != 2) return;
       // An empty queue ends the replay: the timer is stopped and state 4 ignores any further
       // clicks.
       if (queue.Count == 0)
